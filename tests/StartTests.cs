@@ -41,7 +41,7 @@ public unsafe class StartTests : BridgeTest
 		Assert.Equal(new long[] { 2, 3 }, Host.Shape(m));
 		Assert.Equal(new object[] { 1L, 2L, 3L, 4L, 5L, 6L }, Host.Read(m));
 		Assert.Equal(new object[] { "ab", 1L, 2.5 }, Host.Read(Module1.ObjectToPock(S, new object[] { "ab", (byte)1, 2.5m })));
-		Assert.Equal("ab", Host.Read(Module1.ObjectToPock(S, "ab")));
+		Assert.Equal("", Host.Read(Module1.ObjectToPock(S, "")));
 		Assert.Equal(1L, Host.Read(Module1.ObjectToPock(S, true)));
 		object form = new object();
 		Assert.Same(form, Module1.PockToType(S, Module1.ObjectToPock(S, form), -1, null));

@@ -141,7 +141,11 @@ public static unsafe partial class Module1
 	unsafe public static int _FinalizeNamespace(void *hEmit)
 	{
 		Emit e = GetSavedObject(hEmit) as Emit;
-		return (int)Try(() => null != (e.Created = e.Builder.CreateType()) ? 1 : 0);
+		return (int)Try(() =>
+		{
+			e.Created = e.Builder.CreateType();
+			return 1;
+		});
 	}
 
 	unsafe public static void *_FinalizeWorkspace(void *hEmit, byte *name, byte *resource, byte *wsid)

@@ -129,7 +129,7 @@ public static unsafe partial class Module1
 		Array a = null != s ? s.ToCharArray() : obj as Array;
 		if (null == a)
 			return Pock(Kind(obj), new int[0], new object[] { obj });
-		long k = -1;
+		long k = null != s ? 1 : -1;
 		foreach (object x in a)
 			k = k < 0 || k == Kind(x) ? Kind(x) : 0;
 		return Pock(k > 0 && k < 4 ? k : 0, Shape(a), a);
