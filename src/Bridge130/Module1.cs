@@ -257,15 +257,15 @@ public static unsafe partial class Module1
 
 	/* Calls into the host: slot 0 of its table runs an APL function */
 
-	unsafe public static object Callback(sTelsalinInterfaces *sdyalog, int inst, int cls, string fn, object arg, Type t)
+	unsafe public static object Callback(sTelsalinInterfaces *sdyalog, int inst, int cls, string fn, Pocket *arg, Type t)
 	{
 		HostCallback cb = (HostCallback)Marshal.GetDelegateForFunctionPointer((IntPtr)(**(long **)sdyalog->telsalin), typeof(HostCallback));
 		fixed (byte *f = null == fn ? null : Encoding.UTF8.GetBytes(fn + "\0"))
-			return PockToType(sdyalog, cb(sdyalog, inst, cls, f, null == arg ? null : ObjectToPock(sdyalog, arg)), -1, TelsalinNet.Utils.IsVoid(t) ? null : t);
+			return PockToType(sdyalog, cb(sdyalog, inst, cls, f, arg), -1, TelsalinNet.Utils.IsVoid(t) ? null : t);
 	}
 
 	public static object Apl(int inst, int cls, string fn, object[] args, Type t)
-	{ return Callback(_sdyalog, inst, cls, fn, args, t); }
+	{ return Callback(_sdyalog, inst, cls, fn, Pock(0, new int[] { args.Length }, args), t); }
 
 	/* J2 Convert data */
 
