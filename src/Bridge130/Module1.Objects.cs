@@ -94,9 +94,8 @@ public static unsafe partial class Module1
 	{
 		return (int)Try(() =>
 		{
-			object[] c;
-			object v = PockToType(sdyalog, pock_value(args), -1, null);
-			object[] ix = 0 != indexable ? Split(Arguments(sdyalog, pock_value(args)), out v) : new object[0];
+			object v;
+			object[] c, ix = Split(0 != indexable ? Arguments(sdyalog, pock_value(args)) : new object[] { PockToType(sdyalog, pock_value(args), -1, null) }, out v);
 			PropertyInfo p = (PropertyInfo)Pick(GetSavedObject(method), ix, out c);
 			p.SetValue(GetSavedObject(handle), To(v, p.PropertyType), c);
 			return 1;

@@ -79,7 +79,7 @@ public static unsafe partial class Module1
 
 	public static int _IsTypeOrNamespace(string name)
 	{
-		Assembly[] all = AppDomain.CurrentDomain.GetAssemblies();
+		Assembly[] all = Assemblies(null);
 		return null != FindType(all, name) ? 1 : InNamespace(all, name) ? 2 : 0;
 	}
 
@@ -160,7 +160,7 @@ public static unsafe partial class Module1
 
 	unsafe public static int _ListAllMetaData(sTelsalinInterfaces *sdyalog)
 	{
-		List<Type> types = PublicTypes(AppDomain.CurrentDomain.GetAssemblies());
+		List<Type> types = PublicTypes(Assemblies(null));
 		foreach (Type t in types)
 			Console.WriteLine(t.FullName);
 		return types.Count;
@@ -168,7 +168,7 @@ public static unsafe partial class Module1
 
 	unsafe public static int _InstallMetaDataForType(sTelsalinInterfaces *sdyalog, string name)
 	{
-		Type t = FindType(AppDomain.CurrentDomain.GetAssemblies(), name);
+		Type t = FindType(Assemblies(null), name);
 		MemberInfo[] ms = null != t ? t.GetMembers() : new MemberInfo[0];
 		foreach (MemberInfo m in ms)
 			Console.WriteLine(m);

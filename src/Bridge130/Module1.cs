@@ -131,7 +131,10 @@ public static unsafe partial class Module1
 			return Pock(Kind(obj), new int[0], new object[] { obj });
 		long k = null != s ? 1 : -1;
 		foreach (object x in a)
-			k = k < 0 || k == Kind(x) ? Kind(x) : 0;
+		{
+			long kx = Kind(x);
+			k = k < 0 || k == kx ? kx : 0;
+		}
 		return Pock(k > 0 && k < 4 ? k : 0, Shape(a), a);
 	}
 

@@ -60,21 +60,29 @@ namespace TelsalinHost
 
 		public static Pocket *Write(object v)
 		{
+			if (null == v)
+				return null;
+			if (v is IntPtr)
+				return Pock(4, new long[0], new[] { (long)(IntPtr)v });
+			if (v is double)
+				return Pock(3, new long[0], new[] { BitConverter.DoubleToInt64Bits((double)v) });
 			Array a = v is string ? ((string)v).ToCharArray() : v as Array;
-			if (null == v || null == a)
-				return null == v ? null : v is IntPtr ? Pock(4, new long[0], new[] { (long)(IntPtr)v }) : v is double ? Pock(3, new long[0], new[] { BitConverter.DoubleToInt64Bits((double)v) })
-					: Pock(v is char ? 1 : 2, new long[0], new[] { Convert.ToInt64(v) });
+			if (null == a)
+				return Pock(v is char ? 1 : 2, new long[0], new[] { Convert.ToInt64(v) });
 			long[] shape = Enumerable.Range(0, a.Rank).Select(d => (long)a.GetLength(d)).ToArray();
 			object[] items = a.Cast<object>().ToArray();
 			if (items.All(x => x is char))
 				return Pock(1, shape, items.Select(x => (long)(char)x).ToArray());
 			if (items.All(x => x is int || x is long))
 				return Pock(2, shape, items.Select(Convert.ToInt64).ToArray());
-			return Pock(0, shape, items.Select(x => (long)Write(x)).ToArray());
+			return Nest(shape, items);
 		}
 
+		static Pocket *Nest(long[] shape, object[] items)
+		{ return Pock(0, shape, items.Select(x => (long)Write(x)).ToArray()); }
+
 		public static Pocket *Args(params object[] items)
-		{ return 0 == items.Length ? null : Pock(0, new long[] { items.Length }, items.Select(x => (long)Write(x)).ToArray()); }
+		{ return 0 == items.Length ? null : Nest(new long[] { items.Length }, items); }
 
 		public static long[] Shape(Pocket *p)
 		{
