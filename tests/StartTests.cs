@@ -87,6 +87,8 @@ public unsafe class StartTests : BridgeTest
 		r.Value = new int[] { 5, 6 };
 		Assert.Equal(new[] { 5, 6 }, original);
 		Assert.Throws<ByRefException>(() => r.Value = new int[] { 1, 2, 3 });
+		Assert.Throws<ByRefException>(() => r.Value = new int[] { 7 });
+		Assert.Equal(new[] { 5, 6 }, original);
 		r._ByRef(null, null, 4);
 		Assert.Throws<ByRefException>(() => r.Value = new int[] { 1 });
 

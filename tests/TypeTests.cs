@@ -51,6 +51,7 @@ public unsafe class TypeTests : BridgeTest
 		Assert.Equal(4, B.IsMember(S, sb, null, Str("m_ChunkChars"), &fnsyn, &list, 1));
 		Assert.Equal(1, B.NameIsEvent(S, Save(new Sample()), null, Str("Changed")));
 		Assert.Equal(0, B.NameIsEvent(S, Save(new Sample()), null, Str("F")));
+		Assert.Equal(7, B.IsInterfaceMethod(S, Save(typeof(System.Runtime.Serialization.IFormatterConverter)), Str("Convert")));
 
 		void *sample = Save(typeof(Sample));
 		object[] methods = (object[])Host.Read(B.GetMembers(S, null, sample, unchecked((int)0x80000008), 0));

@@ -239,7 +239,7 @@ public partial class ToTelsalinDelegates : MarshalByRefObject
 	 int ifce,args,done;
 	 Type targ;
 
-	 m = ifc.GetMethod(name_s);
+	 m = Array.Find(ifc.GetMethods(), x => x.Name == name_s);
 
 	 ifce=0;
 	 

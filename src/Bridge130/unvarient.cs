@@ -21,6 +21,7 @@ namespace Telsalin {
 		    {
 			try {		Array jj = _original as Array;
 		                    Array kk = value as Array;
+				    if (jj.Length != kk.Length) throw new ByRefException(); // Dimensionality changed...
 		        
 				    for (int i = 0 ; i < kk.Length; i++)
 		    	    	jj.SetValue(kk.GetValue(i), i);
