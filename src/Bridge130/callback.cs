@@ -294,10 +294,10 @@ public partial class ToTelsalinDelegates : MarshalByRefObject
     }
 
     unsafe public int Destroy(void *handle, int dispose)
-    { return (int) Module1._Destroy(handle,dispose); }
+    { return Module1._Destroy(handle,dispose); }
 
     unsafe public int GetDesc(sTelsalinInterfaces *sdyalog, void *handle,  void *type , byte *cp,int len, int full)
-    { return (int) Module1._GetDesc(handle,type,cp,len, full); }
+    { return Module1._GetDesc(handle,type,cp,len, full); }
     
     unsafe public int IsType(sTelsalinInterfaces *sdyalog, void *ass , byte *cp ,void **handle)
     { Type found = Module1._IsType(ass,cp);
@@ -307,27 +307,27 @@ public partial class ToTelsalinDelegates : MarshalByRefObject
     }
 
     unsafe public int _ToString(sTelsalinInterfaces *sdyalog, void *handle, void *type, LOCALP *lp)
-    { return (int) Module1.__ToString(sdyalog, handle,type,lp); }
+    { return Module1.__ToString(sdyalog, handle,type,lp); }
     
    
     unsafe public void *CreateTelsalinException
 	    (sTelsalinInterfaces * sdyalog, int error, byte * msg, byte * stack, byte * source)
-    { return (void*) Module1._CreateTelsalinException(error, msg, stack, source ); }
+    { return Module1._CreateTelsalinException(error, msg, stack, source ); }
     
     unsafe public void *CreateException
 	    (sTelsalinInterfaces * sdyalog, LOCALP * lp)
-    { return (void*) Module1._CreateException(lp); }
+    { return Module1._CreateException(lp); }
     
     unsafe public int BridgeStop(sTelsalinInterfaces *sdyalog)
 	    {  Module1._BridgeStop() ;return 1; }
     
     unsafe public int LoadAssembly(sTelsalinInterfaces *sdyalog, byte *file, int read, char * ebuf, ulong elen)
-	    {  return  (int)Module1._LoadAssembly(sdyalog,file,read,ebuf,elen); }
+	    {  return  Module1._LoadAssembly(sdyalog,file,read,ebuf,elen); }
     
     unsafe public void * LoadAssemblies(sTelsalinInterfaces *sdyalog, void * domain, void *ass, byte *names)
     {  void * res = (void *) 0;
        try {
-       res = (void *) Module1._LoadAssemblies(sdyalog,domain,ass,names);
+       res = Module1._LoadAssemblies(sdyalog,domain,ass,names);
 	   }
 	   catch (Exception ex)
 	   {
@@ -517,7 +517,7 @@ public partial class ToTelsalinDelegates : MarshalByRefObject
     {
 	object obj =   Module1.GetSavedObject(handle);
     	
-    	return (void *) (long) Module1.WinFormsGetControlHandle(obj);
+    	return (void *) Module1.WinFormsGetControlHandle(obj);
 
     }
 
