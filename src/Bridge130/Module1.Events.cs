@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 
-/* J14 events, J15 threads, J16 Windows Forms controls */
+/* Events, threads and Windows Forms controls */
 public static unsafe partial class Module1
 {
 	static List<ThreadSync> threads = new List<ThreadSync>();

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Resources;
 
-/* J17 exporting APL classes as .NET types */
+/* Exporting APL classes as .NET types */
 public static unsafe partial class Module1
 {
 	class Emit

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 
-/* J7 creating objects, J8 calling methods, J9 properties and fields, J10 operators, J11 enumerating, J12 DataTables */
+/* Creating objects, calling methods, properties and fields, operators, enumerating, DataTables */
 public static unsafe partial class Module1
 {
 	unsafe public static void *_Load(sTelsalinInterfaces *sdyalog, void *ass, byte *name, void *type, LOCALP *Args, int flags)

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 
-/* J5 assemblies and types, J6 describing them, J13 reading a file */
+/* Assemblies and types, describing them, reading a file */
 public static unsafe partial class Module1
 {
 	const BindingFlags Members = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;

@@ -270,7 +270,7 @@ public static unsafe partial class Module1
 	public static object Apl(int inst, int cls, string fn, object[] args, Type t)
 	{ return Callback(_sdyalog, inst, cls, fn, Pock(0, new int[] { args.Length }, args), t); }
 
-	/* J2 Convert data */
+	/* Converting data */
 
 	unsafe public static void *_Cast(sTelsalinInterfaces *sdyalog, int code, void *type, void *handle, LOCALP *args)
 	{
@@ -278,7 +278,7 @@ public static unsafe partial class Module1
 		return (void *)Try(() => (long)SaveObject(0 == code ? PockToType(sdyalog, pock_value(args), -1, t) : To(GetSavedObject(handle), t)));
 	}
 
-	/* J3 Keep handles */
+	/* Keeping handles */
 
 	unsafe public static int _Destroy(void *handle, int dispose)
 	{
@@ -325,7 +325,7 @@ public static unsafe partial class Module1
 		_InSysError();
 	}
 
-	/* J4 Exceptions */
+	/* Exceptions */
 
 	unsafe public static void _DisplayException(sTelsalinInterfaces *sdyalog, Exception ex, int debug)
 	{
