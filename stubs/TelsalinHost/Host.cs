@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace TelsalinHost
@@ -142,17 +143,17 @@ namespace TelsalinHost
 			{
 				void *ass = Fn<LoadAssembliesFn>("LoadAssemblies")(Interfaces, null, null, file);
 				if (null != ass && 0 != Fn<IsTypeFn>("IsType")(Interfaces, ass, name, &type))
-					kind = "new" == argv[2] ? 1 : Fn<IsMemberFn>("IsMember")(Interfaces, null, type, member, &fnsyn, &list, 0);
+					kind = "new" == argv[2] ? (int)MemberTypes.Constructor : Fn<IsMemberFn>("IsMember")(Interfaces, null, type, member, &fnsyn, &list, 0);
 				switch (kind)
 				{
-				case 1:
+				case (int)MemberTypes.Constructor:
 					void *obj = Fn<LoadFn>("Load")(Interfaces, ass, name, type, &lp);
 					*(Pocket **)&lp = Pock(4, new long[0], new[] { (long)obj });
 					done = null != obj ? 1 : 0;
 					break;
-				case 8: done = Fn<CallFn>("CallMethod")(Interfaces, null, list, &lp, 0); break;
-				case 16: done = Fn<GetFn>("GetProperty")(Interfaces, null, list, &lp); break;
-				case 4: done = Fn<GetFn>("GetField")(Interfaces, null, list, &lp); break;
+				case (int)MemberTypes.Method: done = Fn<CallFn>("CallMethod")(Interfaces, null, list, &lp, 0); break;
+				case (int)MemberTypes.Property: done = Fn<GetFn>("GetProperty")(Interfaces, null, list, &lp); break;
+				case (int)MemberTypes.Field: done = Fn<GetFn>("GetField")(Interfaces, null, list, &lp); break;
 				default:
 					*(Pocket **)&lp = Write(argv[1] + "." + argv[2] + ": no such type or member");
 					ex = Fn<CreateExceptionFn>("CreateException")(Interfaces, &lp);
